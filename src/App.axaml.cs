@@ -22,7 +22,7 @@ public class App : Application
         {
             desktop.MainWindow = new MainWindow
             {
-                DataContext = new MainViewModel(),
+                DataContext = new AppViewModel(),
             };
         }
 

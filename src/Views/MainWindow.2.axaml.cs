@@ -5,7 +5,7 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Markup.Xaml.Styling;
 using EasyQuestion.Linux.ViewModels;
-using LucideIcon = Lucide.Avalonia.Lucide;
+using LucideIcon = Lucide.Avalonia.LucideIcon;
 
 namespace EasyQuestion.Linux.Views;
 
@@ -23,7 +23,7 @@ public partial class MainWindow : Window
         window.MinHeight = 300;
         window.Title = "EasyQuestion";
         window.Padding = new Thickness(0);
-        window.SystemDecorations = SystemDecorations.Full;
+        window.WindowDecorations = WindowDecorations.Full;
 
         var root = new Border { Background = ColorHex("#F8FAFC") };
 
@@ -63,4 +63,13 @@ public partial class MainWindow : Window
         root.Child = grid;
         window.Content = root;
     }
+
+    /// <summary>A row for the tabs, under the header.</summary>
+    private static Control TabsBar() =>
+        new StackPanel { Orientation = Orientation.Horizontal, Spacing = 8, Margin = new Thickness(18, 8) };
+
+    /// <summary>The content area; its row takes the remaining height.</summary>
+    private static Control ContentRouter() => new ContentControl();
+
+    private static IBrush ColorHex(string hex) => new SolidColorBrush(Color.Parse(hex));
 }
