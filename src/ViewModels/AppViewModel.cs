@@ -124,7 +124,8 @@ public partial class AppViewModel : ObservableObject
     public bool IsHistoryEmpty => History.Count == 0;
 
     /// <summary>
-    /// Raises the view flags and the login texts, for a DataContext set after construction.
+    /// Raises the view flags and the login texts (with every other member), for a DataContext set
+    /// after construction.
     /// </summary>
     public void NotifyInitialView() => Show(_screen);
 
