@@ -20,7 +20,7 @@ public partial class MainWindow : Window
         InitializeComponent();
         // DataContext is read on open, so it may be set after construction; other types are
         // ignored.
-        Opened += (_, _) => (DataContext as ViewModels.AppViewModel)?.NotifyInitialView();
+        Opened += (_, _) => (DataContext as AppViewModel)?.NotifyInitialView();
     }
 
     protected override void OnDataContextChanged(EventArgs e)
